@@ -83,8 +83,6 @@ namespace BriveVia.AI.Pathfinding
         // Update is used to run the coroutine
         void Update()
         {
-            // StartCoroutine also drives this enumerator, so this call advances it one extra step
-            // per frame.
             if (isCalculating && pathfinderCoroutine != null)
             {
                 pathfinderCoroutine.MoveNext();
@@ -138,7 +136,6 @@ namespace BriveVia.AI.Pathfinding
             this.isCalculating = true;
             knotThatFoundTarget = null;
             pathfinderCoroutine = findPathEnumerator(start, target, returnMethod);
-            StartCoroutine(pathfinderCoroutine);
         }
 
         private IEnumerator findPathEnumerator(Vector3 start, Vector3 target, foundPath returnMethod)
@@ -194,6 +191,7 @@ namespace BriveVia.AI.Pathfinding
                     // Stops only when the knot that reached the target also passed canSetKnot.
                     if (pknot.foundTarget)
                     {
+                        knotThatFoundTarget = pknot;
                         aborted = true;
                         moveon = false;
                         break;
@@ -308,7 +306,7 @@ namespace BriveVia.AI.Pathfinding
             }
             RaycastHit hit;
             // Any collider on the line, tagged or not, cancels the shortcut.
-            if (Physics.Raycast(knot.position, dir, out hit, d))
+            if (Physics.Raycast(c.position, dir, out hit, d))
             {
                 knot.shortCut = knot;
                 return;
@@ -462,11 +460,10 @@ namespace BriveVia.AI.Pathfinding
             n = new PathKnot(new List<PathKnot>(before), pos, zS + xS, zT + xT, false);
             if (!(float.IsNaN(pos.y)))
             {
-                // The target test runs before canSetKnot, so knotThatFoundTarget can name a knot
-                // that was never queued.
+                // The target test runs before canSetKnot; the search loop takes only a queued knot
+                // that found the target as knotThatFoundTarget.
                 if (foundTarget(n, target))
                 {
-                    knotThatFoundTarget = n;
                     // The knot joins its own history so the path list ends at the last waypoint.
                     n.before.Add(n);
                     n.foundTarget = true;
@@ -489,7 +486,6 @@ namespace BriveVia.AI.Pathfinding
             {
                 if (foundTarget(n, target))
                 {
-                    knotThatFoundTarget = n;
                     n.before.Add(n);
                     n.foundTarget = true;
                 }
