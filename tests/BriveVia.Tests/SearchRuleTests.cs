@@ -91,5 +91,21 @@ namespace BriveVia.Tests
             Assert.False(CrossesABox(info));
             Assert.Equal(new[] { V(0f, 0.5f, 0f), V(0f, 0.5f, 2f) }, Positions(info));
         }
+
+        [Fact]
+        public void AKnotNearTheTargetFindsItOnlyInSight()
+        {
+            Ground();
+            Box(V(0f, 1f, 3f), V(2f, 2f, 0.2f));
+            Pathfinder pathfinder = NewPathfinder();
+            pathfinder.minDistToWalls = 0.5f;
+            Vector3 target = V(0f, 0.5f, 4f);
+            Pathinfo info = Run(pathfinder, V(0f, 0.5f, 0f), target);
+
+            Assert.True(info.foundPath);
+            Vector3 last = Positions(info)[Positions(info).Count - 1];
+            RaycastHit hit;
+            Assert.False(Physics.Raycast(last, (target - last).normalized, out hit, Vector3.Distance(last, target)));
+        }
     }
 }
