@@ -397,12 +397,6 @@ namespace BriveVia.AI.Pathfinding
         // checks the pathknot
         private List<PathKnot> checkKnot(PathKnot knot)
         {
-            // All four counts are taken from the parent knot, so every neighbour of one knot gets
-            // the same step estimate.
-            int distToStart = (int)System.Math.Round(System.Math.Abs(knot.position.z - start.z) / knotDistance); // start based
-            int distX = (int)System.Math.Round(System.Math.Abs(knot.position.x - start.x) / knotDistance); // start based
-            int distTarget = (int)System.Math.Round(System.Math.Abs(knot.position.z - target.z) / knotDistance); // target based
-            int distZ = (int)System.Math.Round(System.Math.Abs(knot.position.x - target.x) / knotDistance); // target based
             Vector3 pos;
             PathKnot n = null;
             List<PathKnot> ret = new List<PathKnot>();
@@ -412,34 +406,34 @@ namespace BriveVia.AI.Pathfinding
             before.Add(knot);
             pos = knot.position;
             pos.z += knotDistance;
-            processKnot(pos, knot, ref n, ref ret, before, distX, distToStart, distZ, distTarget);
+            processKnot(pos, knot, ref n, ref ret, before);
             pos = knot.position;
             pos.z -= knotDistance;
-            processKnot(pos, knot, ref n, ref ret, before, distX, distToStart, distZ, distTarget);
+            processKnot(pos, knot, ref n, ref ret, before);
             pos = knot.position;
             pos.x += knotDistance;
-            processKnot(pos, knot, ref n, ref ret, before, distX, distToStart, distZ, distTarget);
+            processKnot(pos, knot, ref n, ref ret, before);
             pos = knot.position;
             pos.x -= knotDistance;
-            processKnot(pos, knot, ref n, ref ret, before, distX, distToStart, distZ, distTarget);
+            processKnot(pos, knot, ref n, ref ret, before);
             if (canDiagonal)
             {
                 pos = knot.position;
                 pos.x -= knotDistance;
                 pos.z -= knotDistance;
-                processDiagonalKnot(pos, knot, ref n, ref ret, before, distX, distToStart, distZ, distTarget);
+                processDiagonalKnot(pos, knot, ref n, ref ret, before);
                 pos = knot.position;
                 pos.x += knotDistance;
                 pos.z -= knotDistance;
-                processDiagonalKnot(pos, knot, ref n, ref ret, before, distX, distToStart, distZ, distTarget);
+                processDiagonalKnot(pos, knot, ref n, ref ret, before);
                 pos = knot.position;
                 pos.x -= knotDistance;
                 pos.z += knotDistance;
-                processDiagonalKnot(pos, knot, ref n, ref ret, before, distX, distToStart, distZ, distTarget);
+                processDiagonalKnot(pos, knot, ref n, ref ret, before);
                 pos = knot.position;
                 pos.x += knotDistance;
                 pos.z += knotDistance;
-                processDiagonalKnot(pos, knot, ref n, ref ret, before, distX, distToStart, distZ, distTarget);
+                processDiagonalKnot(pos, knot, ref n, ref ret, before);
             }
 
             // The expanded knot leaves the open list but keeps its entry in createdKnotPos.
@@ -450,14 +444,19 @@ namespace BriveVia.AI.Pathfinding
         }
 
         // processes the knot in a direction that the knot can have
-        private void processKnot(Vector3 pos, PathKnot knot, ref PathKnot n, ref List<PathKnot> ret, List<PathKnot> before, int xS, int zS, int xT, int zT)
+        private void processKnot(Vector3 pos, PathKnot knot, ref PathKnot n, ref List<PathKnot> ret, List<PathKnot> before)
         {
+            // The step counts are taken from this neighbour's own position.
+            int distToStart = (int)System.Math.Round(System.Math.Abs(pos.z - start.z) / knotDistance); // start based
+            int distX = (int)System.Math.Round(System.Math.Abs(pos.x - start.x) / knotDistance); // start based
+            int distTarget = (int)System.Math.Round(System.Math.Abs(pos.z - target.z) / knotDistance); // target based
+            int distZ = (int)System.Math.Round(System.Math.Abs(pos.x - target.x) / knotDistance); // target based
             float ydist = calcElevation(pos);
             // NaN means no collider lies above or below. With onGroundOnly off the grid height is
             // kept; otherwise the neighbour is dropped.
             pos.y = (float.IsNaN(ydist) && !onGroundOnly) ? pos.y : ydist;
             // n is overwritten by each neighbour, so the caller only sees the last one.
-            n = new PathKnot(new List<PathKnot>(before), pos, zS + xS, zT + xT, false);
+            n = new PathKnot(new List<PathKnot>(before), pos, distToStart + distX, distTarget + distZ, false);
             if (!(float.IsNaN(pos.y)))
             {
                 // The target test runs before canSetKnot; the search loop takes only a queued knot
@@ -476,12 +475,16 @@ namespace BriveVia.AI.Pathfinding
         }
 
         // processes the diagonal knot in a direction that the knot can have
-        private void processDiagonalKnot(Vector3 pos, PathKnot knot, ref PathKnot n, ref List<PathKnot> ret, List<PathKnot> before, int xS, int zS, int xT, int zT)
+        private void processDiagonalKnot(Vector3 pos, PathKnot knot, ref PathKnot n, ref List<PathKnot> ret, List<PathKnot> before)
         {
+            int distToStart = (int)System.Math.Round(System.Math.Abs(pos.z - start.z) / knotDistance); // start based
+            int distX = (int)System.Math.Round(System.Math.Abs(pos.x - start.x) / knotDistance); // start based
+            int distTarget = (int)System.Math.Round(System.Math.Abs(pos.z - target.z) / knotDistance); // target based
+            int distZ = (int)System.Math.Round(System.Math.Abs(pos.x - target.x) / knotDistance); // target based
             float ydist = calcElevation(pos);
             pos.y = (float.IsNaN(ydist) && !onGroundOnly) ? pos.y : ydist;
             // Same as processKnot, but the diagonal flag adds extraForDiagonal to the value.
-            n = new PathKnot(new List<PathKnot>(before), pos, zS + xS, zT + xT, true);
+            n = new PathKnot(new List<PathKnot>(before), pos, distToStart + distX, distTarget + distZ, true);
             if (!(float.IsNaN(pos.y)))
             {
                 if (foundTarget(n, target))
