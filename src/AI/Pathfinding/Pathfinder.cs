@@ -151,11 +151,11 @@ namespace BriveVia.AI.Pathfinding
             int x = 0;
             // Counts grid steps per axis. Start (0,0,0), target (5,0,3), knotDistance 2:
             // round(1.5)+round(2.5) = 2+2 = 4, since Math.Round rounds halves to even.
-            int distTarget = (int) System.Math.Round(System.Math.Abs(target.z - start.z) / knotDistance);
-            int distX = (int) System.Math.Round(System.Math.Abs(target.x - start.x) / knotDistance);
+            int targetStepsZ = (int) System.Math.Round(System.Math.Abs(target.z - start.z) / knotDistance);
+            int targetStepsX = (int) System.Math.Round(System.Math.Abs(target.x - start.x) / knotDistance);
             bool aborted = false;
             // No steps taken and no history, so the start value equals the step estimate alone.
-            PathKnot pK = new PathKnot(new List<PathKnot>(checkedKnots), start, x + z, distX + distTarget, false);
+            PathKnot pK = new PathKnot(new List<PathKnot>(checkedKnots), start, x + z, targetStepsX + targetStepsZ, false);
             // The start is its own shortcut anchor so the first smoothing step has one.
             pK.shortCut = pK;
             uncheckedKnots.Add(pK);
@@ -447,16 +447,16 @@ namespace BriveVia.AI.Pathfinding
         private void processKnot(Vector3 pos, PathKnot knot, ref PathKnot n, ref List<PathKnot> ret, List<PathKnot> before)
         {
             // The step counts are taken from this neighbour's own position.
-            int distToStart = (int)System.Math.Round(System.Math.Abs(pos.z - start.z) / knotDistance); // start based
-            int distX = (int)System.Math.Round(System.Math.Abs(pos.x - start.x) / knotDistance); // start based
-            int distTarget = (int)System.Math.Round(System.Math.Abs(pos.z - target.z) / knotDistance); // target based
-            int distZ = (int)System.Math.Round(System.Math.Abs(pos.x - target.x) / knotDistance); // target based
+            int startStepsZ = (int)System.Math.Round(System.Math.Abs(pos.z - start.z) / knotDistance); // start based
+            int startStepsX = (int)System.Math.Round(System.Math.Abs(pos.x - start.x) / knotDistance); // start based
+            int targetStepsZ = (int)System.Math.Round(System.Math.Abs(pos.z - target.z) / knotDistance); // target based
+            int targetStepsX = (int)System.Math.Round(System.Math.Abs(pos.x - target.x) / knotDistance); // target based
             float ydist = calcElevation(pos);
             // NaN means no collider lies above or below. With onGroundOnly off the grid height is
             // kept; otherwise the neighbour is dropped.
             pos.y = (float.IsNaN(ydist) && !onGroundOnly) ? pos.y : ydist;
             // n is overwritten by each neighbour, so the caller only sees the last one.
-            n = new PathKnot(new List<PathKnot>(before), pos, distToStart + distX, distTarget + distZ, false);
+            n = new PathKnot(new List<PathKnot>(before), pos, startStepsZ + startStepsX, targetStepsZ + targetStepsX, false);
             if (!(float.IsNaN(pos.y)))
             {
                 // The target test runs before canSetKnot; the search loop takes only a queued knot
@@ -477,14 +477,14 @@ namespace BriveVia.AI.Pathfinding
         // processes the diagonal knot in a direction that the knot can have
         private void processDiagonalKnot(Vector3 pos, PathKnot knot, ref PathKnot n, ref List<PathKnot> ret, List<PathKnot> before)
         {
-            int distToStart = (int)System.Math.Round(System.Math.Abs(pos.z - start.z) / knotDistance); // start based
-            int distX = (int)System.Math.Round(System.Math.Abs(pos.x - start.x) / knotDistance); // start based
-            int distTarget = (int)System.Math.Round(System.Math.Abs(pos.z - target.z) / knotDistance); // target based
-            int distZ = (int)System.Math.Round(System.Math.Abs(pos.x - target.x) / knotDistance); // target based
+            int startStepsZ = (int)System.Math.Round(System.Math.Abs(pos.z - start.z) / knotDistance); // start based
+            int startStepsX = (int)System.Math.Round(System.Math.Abs(pos.x - start.x) / knotDistance); // start based
+            int targetStepsZ = (int)System.Math.Round(System.Math.Abs(pos.z - target.z) / knotDistance); // target based
+            int targetStepsX = (int)System.Math.Round(System.Math.Abs(pos.x - target.x) / knotDistance); // target based
             float ydist = calcElevation(pos);
             pos.y = (float.IsNaN(ydist) && !onGroundOnly) ? pos.y : ydist;
             // Same as processKnot, but the diagonal flag adds extraForDiagonal to the value.
-            n = new PathKnot(new List<PathKnot>(before), pos, distToStart + distX, distTarget + distZ, true);
+            n = new PathKnot(new List<PathKnot>(before), pos, startStepsZ + startStepsX, targetStepsZ + targetStepsX, true);
             if (!(float.IsNaN(pos.y)))
             {
                 if (foundTarget(n, target))
