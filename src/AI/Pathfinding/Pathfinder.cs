@@ -147,18 +147,16 @@ namespace BriveVia.AI.Pathfinding
             this.target = target;
             this.start = start;
             // calculating distance measurement (walking from pathfinder to target in steps)
-            int z = 0;
-            int x = 0;
             // Counts grid steps per axis. Start (0,0,0), target (5,0,3), knotDistance 2:
             // round(1.5)+round(2.5) = 2+2 = 4, since Math.Round rounds halves to even.
             int targetStepsZ = (int) System.Math.Round(System.Math.Abs(target.z - start.z) / knotDistance);
             int targetStepsX = (int) System.Math.Round(System.Math.Abs(target.x - start.x) / knotDistance);
-            bool aborted = false;
+            bool targetFound = false;
             // No steps taken and no history, so the start value equals the step estimate alone.
-            PathKnot pK = new PathKnot(new List<PathKnot>(checkedKnots), start, x + z, targetStepsX + targetStepsZ, false);
+            PathKnot startKnot = new PathKnot(new List<PathKnot>(checkedKnots), start, 0, targetStepsX + targetStepsZ, false);
             // The start is its own shortcut anchor so the first smoothing step has one.
-            pK.shortCut = pK;
-            uncheckedKnots.Add(pK);
+            startKnot.shortCut = startKnot;
+            uncheckedKnots.Add(startKnot);
             bool moveon = true;
             Pathinfo info = new Pathinfo();
             int count = 0;
@@ -192,7 +190,7 @@ namespace BriveVia.AI.Pathfinding
                     if (pknot.foundTarget)
                     {
                         knotThatFoundTarget = pknot;
-                        aborted = true;
+                        targetFound = true;
                         moveon = false;
                         break;
                     }
@@ -205,13 +203,11 @@ namespace BriveVia.AI.Pathfinding
                     count = 0;
                     yield return 0;
                 }
-                continue;
-
             }
             isCalculating = false;
             // True only when an accepted knot reached the target.
-            info.foundPath = aborted;
-            List<PathKnot> list = new List<PathKnot>();
+            info.foundPath = targetFound;
+            List<PathKnot> list;
             if (knotThatFoundTarget == null)
             {
                 list = new List<PathKnot>();
