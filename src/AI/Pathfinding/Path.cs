@@ -23,18 +23,18 @@ namespace BriveVia.AI.Pathfinding
         public bool blockedByDynamicObstacle(PathKnot knot1, PathKnot knot2)
         {
             // This scans the whole scene on every call, so the cost grows with the object count.
-            DynamicObstacle[] os = GameObject.FindObjectsOfType<DynamicObstacle>();
+            DynamicObstacle[] obstacles = GameObject.FindObjectsOfType<DynamicObstacle>();
             List<DynamicObstacle> moved = new List<DynamicObstacle>();
-            bool flag = false;
-            foreach (DynamicObstacle obs in os)
+            bool anyMoved = false;
+            foreach (DynamicObstacle obs in obstacles)
             {
                 if (obs.moved())
                 {
                     moved.Add(obs);
-                    flag = true;
+                    anyMoved = true;
                 }
             }
-            if (!flag)
+            if (!anyMoved)
             {
                 return false;
             }

@@ -257,8 +257,8 @@ namespace BriveVia.AI.Pathfinding
                 }
                 else
                 {
-                    DynamicObstacle depend = hit.collider.gameObject.GetComponent<DynamicObstacle>();
-                    if (depend != null) return true;
+                    DynamicObstacle dynamicObstacle = hit.collider.gameObject.GetComponent<DynamicObstacle>();
+                    if (dynamicObstacle != null) return true;
                 }
             }
             // Any tagged or blocking Obstacle collider within minDistToWalls of the new position
@@ -285,32 +285,32 @@ namespace BriveVia.AI.Pathfinding
         private void checkForShortcuts(PathKnot knot)
         {
             // The anchor comes from the parent, which is the last entry of before.
-            PathKnot c = knot.before[knot.before.Count - 1].shortCut;
-            if (c == null)
+            PathKnot anchor = knot.before[knot.before.Count - 1].shortCut;
+            if (anchor == null)
             {
                 knot.shortCut = knot;
                 return;
             }
-            Vector3 dir = (knot.position - c.position).normalized;
-            float d = Vector3.Distance(c.position, knot.position);
+            Vector3 dir = (knot.position - anchor.position).normalized;
+            float distance = Vector3.Distance(anchor.position, knot.position);
             // A fixed limit that does not scale with knotDistance. With knotDistance 2, a straight
-            // step (d = 2) keeps the anchor and a diagonal step (d ≈ 2.83) resets it.
-            if (d > 2.5f) // when at only 2.5f over the reset is done, the pathknot is still on a straight line
+            // step (distance = 2) keeps the anchor and a diagonal step (distance ≈ 2.83) resets it.
+            if (distance > 2.5f) // when at only 2.5f over the reset is done, the pathknot is still on a straight line
             {
                 knot.shortCut = knot;
                 return;
             }
             RaycastHit hit;
             // Any collider on the line, tagged or not, cancels the shortcut.
-            if (Physics.Raycast(c.position, dir, out hit, d))
+            if (Physics.Raycast(anchor.position, dir, out hit, distance))
             {
                 knot.shortCut = knot;
                 return;
             }
-            // The history is rebuilt so the path goes straight from c to this knot.
-            knot.shortCut = c;
-            knot.before = new List<PathKnot>(c.before);
-            knot.before.Add(c);
+            // The history is rebuilt so the path goes straight from anchor to this knot.
+            knot.shortCut = anchor;
+            knot.before = new List<PathKnot>(anchor.before);
+            knot.before.Add(anchor);
         }
         public bool knotValueLimited()
         {
@@ -447,10 +447,10 @@ namespace BriveVia.AI.Pathfinding
             int startStepsX = (int)System.Math.Round(System.Math.Abs(pos.x - start.x) / knotDistance); // start based
             int targetStepsZ = (int)System.Math.Round(System.Math.Abs(pos.z - target.z) / knotDistance); // target based
             int targetStepsX = (int)System.Math.Round(System.Math.Abs(pos.x - target.x) / knotDistance); // target based
-            float ydist = calcElevation(pos);
+            float elevation = calcElevation(pos);
             // NaN means no collider lies above or below. With onGroundOnly off the grid height is
             // kept; otherwise the neighbour is dropped.
-            pos.y = (float.IsNaN(ydist) && !onGroundOnly) ? pos.y : ydist;
+            pos.y = (float.IsNaN(elevation) && !onGroundOnly) ? pos.y : elevation;
             // n is overwritten by each neighbour, so the caller only sees the last one.
             n = new PathKnot(new List<PathKnot>(before), pos, startStepsZ + startStepsX, targetStepsZ + targetStepsX, false);
             if (!(float.IsNaN(pos.y)))
@@ -477,8 +477,8 @@ namespace BriveVia.AI.Pathfinding
             int startStepsX = (int)System.Math.Round(System.Math.Abs(pos.x - start.x) / knotDistance); // start based
             int targetStepsZ = (int)System.Math.Round(System.Math.Abs(pos.z - target.z) / knotDistance); // target based
             int targetStepsX = (int)System.Math.Round(System.Math.Abs(pos.x - target.x) / knotDistance); // target based
-            float ydist = calcElevation(pos);
-            pos.y = (float.IsNaN(ydist) && !onGroundOnly) ? pos.y : ydist;
+            float elevation = calcElevation(pos);
+            pos.y = (float.IsNaN(elevation) && !onGroundOnly) ? pos.y : elevation;
             // Same as processKnot, but the diagonal flag adds extraForDiagonal to the value.
             n = new PathKnot(new List<PathKnot>(before), pos, startStepsZ + startStepsX, targetStepsZ + targetStepsX, true);
             if (!(float.IsNaN(pos.y)))
@@ -498,16 +498,16 @@ namespace BriveVia.AI.Pathfinding
         // calculates the elevation of the knot
         private float calcElevation(Vector3 pos)
         {
-            RaycastHit col;
+            RaycastHit hit;
             // Casts down first, then up as a fallback, and puts the knot distToGround above
             // whichever surface was hit.
-            if (Physics.Raycast(pos, Vector3.down, out col, Mathf.Infinity))
+            if (Physics.Raycast(pos, Vector3.down, out hit, Mathf.Infinity))
             {
-                return col.point.y + distToGround;
+                return hit.point.y + distToGround;
             }
-            if (Physics.Raycast(pos, Vector3.up, out col, Mathf.Infinity))
+            if (Physics.Raycast(pos, Vector3.up, out hit, Mathf.Infinity))
             {
-                return col.point.y + distToGround;
+                return hit.point.y + distToGround;
             }
             return float.NaN;
         }
