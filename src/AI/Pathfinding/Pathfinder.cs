@@ -442,17 +442,12 @@ namespace BriveVia.AI.Pathfinding
         // processes the knot in a direction that the knot can have
         private void processKnot(Vector3 pos, PathKnot knot, ref PathKnot n, ref List<PathKnot> ret, List<PathKnot> before)
         {
-            // The step counts are taken from this neighbour's own position.
-            int startStepsZ = (int)System.Math.Round(System.Math.Abs(pos.z - start.z) / knotDistance); // start based
-            int startStepsX = (int)System.Math.Round(System.Math.Abs(pos.x - start.x) / knotDistance); // start based
-            int targetStepsZ = (int)System.Math.Round(System.Math.Abs(pos.z - target.z) / knotDistance); // target based
-            int targetStepsX = (int)System.Math.Round(System.Math.Abs(pos.x - target.x) / knotDistance); // target based
             float elevation = calcElevation(pos);
             // NaN means no collider lies above or below. With onGroundOnly off the grid height is
             // kept; otherwise the neighbour is dropped.
             pos.y = (float.IsNaN(elevation) && !onGroundOnly) ? pos.y : elevation;
             // n is overwritten by each neighbour, so the caller only sees the last one.
-            n = new PathKnot(new List<PathKnot>(before), pos, startStepsZ + startStepsX, targetStepsZ + targetStepsX, false);
+            n = new PathKnot(new List<PathKnot>(before), pos, gridSteps(pos, start), gridSteps(pos, target), false);
             if (!(float.IsNaN(pos.y)))
             {
                 // The target test runs before canSetKnot; the search loop takes only a queued knot
@@ -473,14 +468,10 @@ namespace BriveVia.AI.Pathfinding
         // processes the diagonal knot in a direction that the knot can have
         private void processDiagonalKnot(Vector3 pos, PathKnot knot, ref PathKnot n, ref List<PathKnot> ret, List<PathKnot> before)
         {
-            int startStepsZ = (int)System.Math.Round(System.Math.Abs(pos.z - start.z) / knotDistance); // start based
-            int startStepsX = (int)System.Math.Round(System.Math.Abs(pos.x - start.x) / knotDistance); // start based
-            int targetStepsZ = (int)System.Math.Round(System.Math.Abs(pos.z - target.z) / knotDistance); // target based
-            int targetStepsX = (int)System.Math.Round(System.Math.Abs(pos.x - target.x) / knotDistance); // target based
             float elevation = calcElevation(pos);
             pos.y = (float.IsNaN(elevation) && !onGroundOnly) ? pos.y : elevation;
             // Same as processKnot, but the diagonal flag adds extraForDiagonal to the value.
-            n = new PathKnot(new List<PathKnot>(before), pos, startStepsZ + startStepsX, targetStepsZ + targetStepsX, true);
+            n = new PathKnot(new List<PathKnot>(before), pos, gridSteps(pos, start), gridSteps(pos, target), true);
             if (!(float.IsNaN(pos.y)))
             {
                 if (foundTarget(n, target))
@@ -493,6 +484,13 @@ namespace BriveVia.AI.Pathfinding
                     ret.Add(n);
                 }
             }
+        }
+
+        // counts the grid steps per axis from this neighbour's own position to the given end
+        private int gridSteps(Vector3 pos, Vector3 end)
+        {
+            return (int)System.Math.Round(System.Math.Abs(pos.z - end.z) / knotDistance)
+                + (int)System.Math.Round(System.Math.Abs(pos.x - end.x) / knotDistance);
         }
 
         // calculates the elevation of the knot
